@@ -1,0 +1,34 @@
+using System;
+using System.Windows.Forms;
+
+namespace CheckDbUpdate {
+    static class Program {
+        /// <summary>
+        /// Der Haupteinstiegspunkt für die Anwendung.
+        /// </summary>
+        [STAThread]
+        static int Main(string[] args) {
+            Application.EnableVisualStyles();
+            Application.SetCompatibleTextRenderingDefault(false);
+            string resource = null;
+            // Only a first argument starting with "de", in any case, selects German.
+            if (args.Length >= 1) {
+                if (args[0].ToLower().StartsWith("de")) {
+                    resource = "de";
+                }
+            }
+            string dbDefault = "VelvodexWare";
+            if (args.Length >= 2) {
+                dbDefault = args[1];
+            }
+            FormMain mainForm;
+            // Refresh rebuilds the main form with the same arguments. Any other result ends the
+            // loop and becomes the exit code.
+            do {
+                mainForm = new FormMain(resource, dbDefault);
+                Application.Run(mainForm);
+            } while (mainForm.Return == FormMain.ReturnEnum.Refresh);
+            return (int)mainForm.Return;
+        }
+    }
+}
