@@ -395,7 +395,7 @@ namespace CheckDbUpdate
                 rtf.Write(resMgr.GetString("UpdateGreen"), State.Success);
                 returnVal = ReturnEnum.Green;
             }
-            else if (bridemexSizeKb > minSize && minSize.HasValue && bridemexSizeKb < maxSize)
+            else if (bridemexSizeKb >= minSize && minSize.HasValue && bridemexSizeKb < maxSize)
             {
                 rtf.Write(resMgr.GetString("UpdateYellow"), State.Warning);
                 returnVal = ReturnEnum.Yellow;

@@ -136,7 +136,7 @@ namespace CheckDbUpdate {
         // Returns RTF string based on local text and global id, highlights Text
         public static string Hyperlink(string text, int id) {
             string value = text.Replace(" ", @"\'a0");
-            return string.Format(@"\v file://\v0 {0}\v #{1}\v0", value, id);
+            return string.Format(@"{{\v file://}}{0}{{\v #{1}}}", value, id);
         }
         // Returns local text based on RTF string
         public static string GetHyperlinkText(string hyperlink) {
