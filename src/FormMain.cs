@@ -361,29 +361,34 @@ namespace CheckDbUpdate
 
             // The sort runs before the view is built, because the view copies the node order.
             rootNode.SortByLenghtRecursive();
-            formFileSize.treeViewFileSize.Nodes.Clear();
-            AddNodeToTreeViewRec(formFileSize.treeViewFileSize.Nodes, rootNode);
-            // Nodes[0] is the root that was just added. The database node is added after the sort,
-            // so it always sits last. The root text is then rebuilt to include the database size,
-            // because AddNodeToTreeViewRec counted files only.
-            TreeNode firstNode = formFileSize.treeViewFileSize.Nodes[0];
-            string text = string.Format("{0} {1}", resMgr.GetSizeString(bridemexDbSizeKb), resMgr.GetString("NodeDatabase"));
-            TreeNode newNode = firstNode.Nodes.Add(text);
-            newNode.ImageIndex = 0;
-            newNode.SelectedImageIndex = 0;
-            text = string.Format("{0} {1}", resMgr.GetSizeString(bridemexSizeKb), rootNode.ToString());
-            firstNode.Text = text;
-            firstNode.Expand();
+            // The size dialog's controls belong to the UI thread, so they are filled there; from
+            // the worker, Mono's TreeView can deadlock on Expand.
+            this.Invoke((MethodInvoker)delegate
+            {
+                formFileSize.treeViewFileSize.Nodes.Clear();
+                AddNodeToTreeViewRec(formFileSize.treeViewFileSize.Nodes, rootNode);
+                // Nodes[0] is the root that was just added. The database node is added after the sort,
+                // so it always sits last. The root text is then rebuilt to include the database size,
+                // because AddNodeToTreeViewRec counted files only.
+                TreeNode firstNode = formFileSize.treeViewFileSize.Nodes[0];
+                string text = string.Format("{0} {1}", resMgr.GetSizeString(bridemexDbSizeKb), resMgr.GetString("NodeDatabase"));
+                TreeNode newNode = firstNode.Nodes.Add(text);
+                newNode.ImageIndex = 0;
+                newNode.SelectedImageIndex = 0;
+                text = string.Format("{0} {1}", resMgr.GetSizeString(bridemexSizeKb), rootNode.ToString());
+                firstNode.Text = text;
+                firstNode.Expand();
 
-            // Results
-            int progBarMax = 100;
-            // Integer percentage of the limit. For example, 3,000,000 KB * 100 / 4,194,304 = 71. A
-            // size over the limit gives more than 100, so the next line caps the bar value at
-            // progBarMax.
-            int progBarVal = (int)((bridemexSizeKb*100) / maxSize);
-            progBarVal = Math.Min(progBarMax, progBarVal);
-            formFileSize.labelProgressBar.Text = resMgr.GetString("LabelProgressBar", progBarVal);
-            formFileSize.progressBar.Value = progBarVal;
+                // Results
+                int progBarMax = 100;
+                // Integer percentage of the limit. For example, 3,000,000 KB * 100 / 4,194,304 = 71. A
+                // size over the limit gives more than 100, so the next line caps the bar value at
+                // progBarMax.
+                int progBarVal = (int)((bridemexSizeKb*100) / maxSize);
+                progBarVal = Math.Min(progBarMax, progBarVal);
+                formFileSize.labelProgressBar.Text = resMgr.GetString("LabelProgressBar", progBarVal);
+                formFileSize.progressBar.Value = progBarVal;
+            });
 
             // Id 0 is the link that LinkClickedRtf answers by showing the size dialog.
             rtf.Write(RtfLineWriter.Hyperlink(resMgr.GetString("LinkResult"), 0), State.Info);
