@@ -106,11 +106,11 @@ def result_set(cursor):
     for row in rows:
         out += b"\xd1"
         for value, kind in zip(row, kinds):
-            if kind == NVARCHAR:
-                text = b"" if value is None else str(value).encode("utf-16-le")
-                out += b"\xff\xff" if value is None else struct.pack("<H", len(text)) + text
-            elif value is None:
-                out += b"\x00"
+            if value is None:
+                out += b"\xff\xff" if kind == NVARCHAR else b"\x00"
+            elif kind == NVARCHAR:
+                text = str(value).encode("utf-16-le")
+                out += struct.pack("<H", len(text)) + text
             else:
                 out += b"\x04" + struct.pack("<i", value) if kind == INT else b"\x08" + struct.pack("<q", value)
     return out, len(rows)
