@@ -27,10 +27,11 @@ namespace CheckDbUpdate
         private MultiLanguageResourceManager resMgr;
 
         /// <summary>
-        /// Stays Abort unless the worker or Refresh sets another value.
+        /// Stays Abort unless the worker or Refresh sets another value. After Cancel it is Abort,
+        /// whatever the worker still sets.
         /// </summary>
         private ReturnEnum returnVal = ReturnEnum.Abort;
-        public ReturnEnum Return { get { return returnVal; } }
+        public ReturnEnum Return { get { return backgroundWorkerMain.CancellationPending ? ReturnEnum.Abort : returnVal; } }
 
         public FormMain(string language, string oemName)
         {
@@ -477,6 +478,7 @@ namespace CheckDbUpdate
 
         private void buttonCancelDlg_Click(object sender, EventArgs e)
         {
+            backgroundWorkerMain.CancelAsync();
             this.Close();
         }
 
@@ -558,6 +560,7 @@ namespace CheckDbUpdate
             {
                 components.Dispose();
             }
+            if (disposing) formFileSize.Dispose();
             base.Dispose(disposing);
         }
 
@@ -654,6 +657,7 @@ namespace CheckDbUpdate
             //
             // backgroundWorkerMain
             //
+            this.backgroundWorkerMain.WorkerSupportsCancellation = true;
             this.backgroundWorkerMain.DoWork += new DoWorkEventHandler(this.BackgroundWorkerDoWork);
             this.backgroundWorkerMain.RunWorkerCompleted += new RunWorkerCompletedEventHandler(this.BackgroundWorkerCompleted);
             //

@@ -313,6 +313,7 @@ namespace CheckDbUpdate.Tests
             Check check = Run("buttonRefresh", "buttonOkDlg");
             Assert.Equal(2, check.Forms.Count);
             Assert.Equal(FormMain.ReturnEnum.Refresh, check.Forms[0].Return);
+            Assert.True(Field<FormFileSize>(check.Forms[0], "formFileSize").IsDisposed);
             Assert.Equal((int)FormMain.ReturnEnum.Green, check.ExitCode);
         }
 
