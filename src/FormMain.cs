@@ -534,9 +534,8 @@ namespace CheckDbUpdate
 
         private void AddNodeToTreeViewRec(TreeNodeCollection viewTree, FileTreeNode fileTree)
         {
-            // Despite its name, fileCount holds the subtree size in KB.
-            long fileCount = fileTree.GetFileLenghtRecursive() / 1024;
-            string nodeText = string.Format("{0} {1}", resMgr.GetSizeString(fileCount), fileTree.ToString());
+            long sizeKb = fileTree.GetFileLenghtRecursive() / 1024;
+            string nodeText = string.Format("{0} {1}", resMgr.GetSizeString(sizeKb), fileTree.ToString());
             TreeNode newNode = viewTree.Add(nodeText);
             newNode.ImageIndex = 2;
             newNode.SelectedImageIndex = 2;
