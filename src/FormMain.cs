@@ -316,12 +316,12 @@ namespace CheckDbUpdate
                 {
                     // Each user gets one node per category, so the tree is grouped by category
                     // first and by user below it.
-                    FileTreeNode nodeUser            = new FileTreeNode(dir.Name);
+                    FileTreeNode nodeUserRinging2    = new FileTreeNode(dir.Name);
                     FileTreeNode nodeUserScripts2    = new FileTreeNode(dir.Name);
                     FileTreeNode nodeUserSkins2      = new FileTreeNode(dir.Name);
                     FileTreeNode nodeUserVoiceMail2  = new FileTreeNode(dir.Name);
                     FileTreeNode nodeUserBitmaps2    = new FileTreeNode(dir.Name);
-                    nodeUser.AddFiles(dir, @"PhoneClient\Ringing", "*.*");
+                    nodeUserRinging2.AddFiles(dir, @"PhoneClient\Ringing", "*.*");
                     nodeUserScripts2.AddFiles(dir, @"PhoneClient\Scripts", "*.ase");
                     nodeUserScripts2.AddFiles(dir, @"PhoneClient\Scripts", "*.srb");
                     nodeUserScripts2.AddFiles(dir, @"PhoneClient\Scripts", "*.vbs");
@@ -329,7 +329,7 @@ namespace CheckDbUpdate
                     nodeUserSkins2.AddFiles(dir,   @"PhoneClient\Skins", "*.cab");
                     nodeUserVoiceMail2.AddFiles(dir, @"PhoneClient\VoiceMail", "*.wav");
                     nodeUserBitmaps2.AddFiles(dir, @"PhoneClient\UserBitmaps", "*.bmp");
-                    nodeUserRinging.Nodes.Add(nodeUser);
+                    nodeUserRinging.Nodes.Add(nodeUserRinging2);
                     nodeUserScripts.Nodes.Add(nodeUserScripts2);
                     nodeUserSkins.Nodes.Add(nodeUserSkins2);
                     nodeUserVoiceMail.Nodes.Add(nodeUserVoiceMail2);
