@@ -119,9 +119,7 @@ namespace CheckDbUpdate {
         public static string Escape(string message) {
             StringBuilder sb = new StringBuilder();
             if (!string.IsNullOrEmpty(message)) {
-                char c;
-                foreach (char ch in message) {
-                    c = ch;
+                foreach (char c in message) {
                     if (c >= ' ' && c < 128 && c != '\\' && c != '{' && c != '}') {
                         sb.Append(c);
                     } else if (c <= 255) {
